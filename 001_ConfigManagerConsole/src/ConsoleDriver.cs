@@ -37,7 +37,7 @@ namespace ConfigManager.Console
                                 string key = null;
                                 string value = null;
 
-                                if (!Interpreter.TrySplitKeyPair(args[i], out key, out value))
+                                if (!Interpreter.TrySplitKeyPair(args[i], ref key, ref value))
                                     throw new CommandLineArgsException(ResourceCommandLineStrings.InvalidFormat);
                                 else
                                     config.Add(key, value);

@@ -21,7 +21,7 @@ namespace ConfigManager.Tests.Instructions
         public void RunTest()
         {
             XmlDocument document = new XmlDocument();
-            document.Load(@"instructions\EmbeddedSection1.xml");
+            document.Load(@"instructions/EmbeddedSection1.xml");
 
             // Execute instruction
             XmlNode node = document.SelectNodes("//comment()")[0];

@@ -15,12 +15,12 @@ namespace ConfigManager.Tests.Instructions
         public void EmbedExternalFile()
         {
             XmlDocument document = new XmlDocument();
-            document.Load(@"instructions\ExternalSection1.xml");
+            document.Load(@"instructions/ExternalSection1.xml");
 
             // Execute instruction
             XmlNode node = document.SelectNodes("//comment()")[0];
             IDictionary<string, string> parameters = new Dictionary<string, string>();
-            parameters.Add("source", @"instructions\ExternalSectionFragment.xml");
+            parameters.Add("source", @"instructions/ExternalSectionFragment.xml");
 
             // Declared but never read.
             string text = string.Empty;

@@ -20,7 +20,7 @@ namespace ConfigManager.Tests.Instructions
         public void SetInnerText()
         {
             XmlDocument document = new XmlDocument();
-            document.Load(@"instructions\SetValueInstruction1.xml");
+            document.Load(@"instructions/SetValueInstruction1.xml");
 
             // Execute instruction
             XmlNode node = document.SelectNodes("//comment()")[0];
@@ -47,7 +47,7 @@ namespace ConfigManager.Tests.Instructions
         public void SetAttribute()
         {
             XmlDocument document = new XmlDocument();
-            document.Load(@"instructions\SetValueInstruction2.xml");
+            document.Load(@"instructions/SetValueInstruction2.xml");
 
             // Execute instruction
             XmlNode node = document.SelectNodes("//comment()")[0];
