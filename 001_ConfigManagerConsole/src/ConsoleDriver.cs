@@ -26,9 +26,7 @@ namespace ConfigManager.Console
                         else
                         {
                             IDictionary<string, string> config = new Dictionary<string, string>();
-                            // Defaults load first so overrides can follow, but Dictionary.Add
-                            // throws on a key already present, so an override of a default key
-                            // fails.
+                            // Defaults load first so overrides can follow and replace them.
                             DefaultProperties.Load(config);
 
                             // Starts at 1 because args[0] is the file path.
@@ -40,7 +38,7 @@ namespace ConfigManager.Console
                                 if (!Interpreter.TrySplitKeyPair(args[i], ref key, ref value))
                                     throw new CommandLineArgsException(ResourceCommandLineStrings.InvalidFormat);
                                 else
-                                    config.Add(key, value);
+                                    config[key] = value;
                             }
 
                             XmlConfigGenerator generator = new XmlConfigGenerator(config);

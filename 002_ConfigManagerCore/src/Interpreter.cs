@@ -32,13 +32,13 @@ namespace ConfigManager.Core
 			// an equality test.
 			if (expression.Contains("=="))
 			{
-				// Operands are not trimmed, so "a == a" compares "a " with " a" and gives false;
-				// the comparison is ordinal and case-sensitive.
+				// Operands are trimmed, so "a == a" gives true; the comparison is ordinal and
+				// case-sensitive.
 				string[] values = Split(expression, "==", true);
 				if (values.Length != 2)
 					throw new Exception("Invalid format");
 
-				return (values[0] == values[1]);
+				return (values[0].Trim() == values[1].Trim());
 			}
 			else if (expression.Contains("!="))
 			{
@@ -46,7 +46,7 @@ namespace ConfigManager.Core
 				if (values.Length != 2)
 					throw new Exception("Invalid format");
 
-				return (values[0] != values[1]);
+				return (values[0].Trim() != values[1].Trim());
 			}
 
 			throw new Exception("Invalid format");

@@ -51,9 +51,8 @@ namespace ConfigManager.Core
 					instructionFull = Regex.Replace(instructionFull, Regex.Escape("$(" + key + ")"), properties[key], RegexOptions.IgnoreCase);
 
 				// The name ends at the first space or newline, for example "SETVALUE xpath=..."
-				// gives "SETVALUE". A name with no whitespace after it makes IndexOf return -1,
-				// and Substring then throws.
-				String instructionName = instructionFull.Substring(0,Regex.Replace(instructionFull,"\n"," ").IndexOf(" "));
+				// gives "SETVALUE". A name with nothing after it is the whole text.
+				String instructionName = Regex.Replace(instructionFull,"\n"," ").Split(' ')[0];
 				instructionName = instructionName.Trim().ToUpper();
 				String instructionData = Regex.Replace(instructionFull, instructionName, "", RegexOptions.IgnoreCase).Trim();
 

@@ -13,8 +13,11 @@ namespace ConfigManager.Tests
     {
         private const string TEMPLATE = "<root>" +
             "<!-- #ConfigManager.Net# SETVALUE xpath=\"/root/name\" value=\"$(Name)\" -->" +
-            "<name /></root>";
+            "<!-- #ConfigManager.Net# SETVALUE xpath=\"/root/machine\" value=\"$(Environment.MachineName)\" -->" +
+            "<name /><machine /></root>";
 
+        private TextWriter _consoleOut;
+        private TextWriter _consoleError;
         private StringWriter _out;
         private StringWriter _error;
         private string _template;
@@ -22,6 +25,8 @@ namespace ConfigManager.Tests
         [SetUp]
         public void SetUp()
         {
+            _consoleOut = System.Console.Out;
+            _consoleError = System.Console.Error;
             _out = new StringWriter();
             _error = new StringWriter();
             System.Console.SetOut(_out);
@@ -33,8 +38,8 @@ namespace ConfigManager.Tests
         [TearDown]
         public void TearDown()
         {
-            System.Console.SetOut(new StreamWriter(System.Console.OpenStandardOutput()) { AutoFlush = true });
-            System.Console.SetError(new StreamWriter(System.Console.OpenStandardError()) { AutoFlush = true });
+            System.Console.SetOut(_consoleOut);
+            System.Console.SetError(_consoleError);
             File.Delete(_template);
         }
 
@@ -72,13 +77,16 @@ namespace ConfigManager.Tests
             Assert.AreEqual(TEMPLATE, File.ReadAllText(_template));
         }
 
+        /// <summary>
+        /// Environment.MachineName is a default property, so its override must replace it.
+        /// </summary>
         [Test]
-        public void TemplateIsRewrittenWithTheOverride()
+        public void TemplateIsRewrittenWithTheOverrides()
         {
-            ConsoleDriver.Main(new string[] { _template, "Name=x" });
+            ConsoleDriver.Main(new string[] { _template, "Name=x", "Environment.MachineName=box" });
 
             Assert.AreEqual(string.Empty, _error.ToString());
-            Assert.AreEqual(new string[] { "<root>", "  <name>x</name>", "</root>" }, File.ReadAllLines(_template));
+            Assert.AreEqual(new string[] { "<root>", "  <name>x</name>", "  <machine>box</machine>", "</root>" }, File.ReadAllLines(_template));
         }
     }
 }
