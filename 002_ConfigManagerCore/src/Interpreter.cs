@@ -24,8 +24,8 @@ namespace ConfigManager.Core
 
 			expression = expression.Trim();
 
-			// Strips away quotes if the value has already been wrapped in quotes
-			if (expression.StartsWith("\"") && expression.EndsWith("\""))
+			// Strips away quotes if the whole value has been wrapped in quotes, not each operand
+			if (expression.StartsWith("\"") && expression.EndsWith("\"") && expression.IndexOf('"', 1) == expression.Length - 1)
 				expression = expression.Substring(1, expression.Length - 2);
 
 			// "==" is checked first, so an expression that contains both operators is treated as

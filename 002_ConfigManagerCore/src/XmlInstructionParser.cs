@@ -40,21 +40,20 @@ namespace ConfigManager.Core
 				if (!instructionFull.StartsWith(HEADER, true, CultureInfo.CurrentCulture))
 					continue;
 
-				// Case-insensitive, so every occurrence of the header is removed, not only the
-				// leading one.
-				instructionFull = Regex.Replace(instructionFull, HEADER, "", RegexOptions.IgnoreCase).Trim();
+				// Case-insensitive; only the leading header is removed.
+				instructionFull = Regex.Replace(instructionFull, "^" + HEADER, "", RegexOptions.IgnoreCase).Trim();
 
 				// Placeholders of the form $(key) are matched without regard to case; each value
-				// is inserted as written, and a value that contains another placeholder may be
-				// expanded again by a later key.
+				// is inserted as written ($ escaped for the replacement), and a value that contains
+				// another placeholder may be expanded again by a later key.
 				foreach (String key in properties.Keys)
-					instructionFull = Regex.Replace(instructionFull, Regex.Escape("$(" + key + ")"), properties[key], RegexOptions.IgnoreCase);
+					instructionFull = Regex.Replace(instructionFull, Regex.Escape("$(" + key + ")"), properties[key].Replace("$", "$$"), RegexOptions.IgnoreCase);
 
 				// The name ends at the first space or newline, for example "SETVALUE xpath=..."
 				// gives "SETVALUE". A name with nothing after it is the whole text.
 				String instructionName = Regex.Replace(instructionFull,"\n"," ").Split(' ')[0];
 				instructionName = instructionName.Trim().ToUpper();
-				String instructionData = Regex.Replace(instructionFull, instructionName, "", RegexOptions.IgnoreCase).Trim();
+				String instructionData = Regex.Replace(instructionFull, "^" + instructionName, "", RegexOptions.IgnoreCase).Trim();
 
 				XmlInstruction instruction;
 				switch (instructionName)
@@ -68,7 +67,7 @@ namespace ConfigManager.Core
 					case "EMBEDDEDSECTION":
 						// The first line holds the parameters and the remaining lines form the XML
 						// fragment.
-						String[] instData = Regex.Split(instructionData, Environment.NewLine);
+						String[] instData = Regex.Split(instructionData, "\r?\n");
 						instruction = new Instructions.EmbeddedSectionInstruction(xmlDoc, comment, ParseParameters(instData[0]));
 						StringBuilder sb = new StringBuilder();
 						for (int j = 1; j < instData.Length; j++)

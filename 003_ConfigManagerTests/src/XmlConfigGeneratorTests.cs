@@ -67,6 +67,17 @@ namespace ConfigManager.Tests
             }
         }
 
+        /// <summary>
+        /// A $ in a property value, as in a password, is not a replacement token.
+        /// </summary>
+        [Test]
+        public void PropertyValuesAreInsertedAsWritten()
+        {
+            string template = "<root>" + HEADER + "SETVALUE xpath=\"/root/p\" value=\"$(Password)\" --><p /></root>";
+
+            Assert.AreEqual("<root><p>pa$$w$1rd</p></root>", Generate(template, "Password", "pa$$w$1rd"));
+        }
+
         [Test]
         public void InvalidInstructionsAreReported()
         {
