@@ -44,10 +44,6 @@ namespace ConfigManager.Tests
             // keeps any whitespace before it, for example "   key3".
             string pattern = "(?<name>.*?)=" + Regex.Escape("\"") + "(?<val>.*?)" + Regex.Escape("\"");
             MatchCollection matches = Regex.Matches(text.ToString(), pattern);
-            foreach ( Match match in matches ) {
-                string name = match.Groups["name"].Value;
-                string val = match.Groups["val"].Value;
-            }
 
             // Checks only the match count. The spaces captured in the names are not trimmed or
             // asserted here.

@@ -22,8 +22,6 @@ namespace ConfigManager.Tests.Instructions
             IDictionary<string, string> parameters = new Dictionary<string, string>();
             parameters.Add("source", @"instructions/ExternalSectionFragment.xml");
 
-            // Declared but never read.
-            string text = string.Empty;
             ExternalSectionInstruction instruction = new ExternalSectionInstruction(document, node, parameters);
             instruction.Run();
 
